@@ -67,7 +67,6 @@ namespace Cartoonizer
             }
 
             sourceBmp = new WriteableBitmap(350, 350);
-            destBmp = new WriteableBitmap(350, 350);
 
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
             {
@@ -76,6 +75,7 @@ namespace Cartoonizer
                     sourceBmp.LoadJpeg(file);
                 }
             }
+            destBmp = new WriteableBitmap(sourceBmp.PixelWidth, sourceBmp.PixelHeight);
 
             Recalculate();
         }

@@ -22,12 +22,12 @@ namespace System.Windows.Media.Imaging
             Pixels = new int[pixelWidth * pixelHeight];
         }
 
-        public int PixelWidth { get; private set; }
+        public int PixelWidth { get; internal set; }
 
-        public int PixelHeight { get; private set; }
+        public int PixelHeight { get; internal set; }
 
         // One 0xAARRGGBB int a pixel, row by row.
-        public int[] Pixels { get; private set; }
+        public int[] Pixels { get; internal set; }
 
         internal static SKImageInfo Info(int width, int height)
         {
@@ -49,12 +49,15 @@ namespace System.Windows.Media.Imaging
 
     public static class Extensions
     {
-        // Decodes the JPEG and scales it into the bitmap's size, as the phone does.
+        // Decodes the JPEG into the bitmap, which takes the JPEG's size, as on the phone.
         public static void LoadJpeg(this WriteableBitmap bitmap, Stream source)
         {
             using (SKBitmap decoded = SKBitmap.Decode(source) ?? throw new ArgumentException("not a picture", "source"))
-            using (SKBitmap sized = decoded.Resize(WriteableBitmap.Info(bitmap.PixelWidth, bitmap.PixelHeight), new SKSamplingOptions(SKFilterMode.Linear)))
+            using (SKBitmap sized = decoded.Copy(SKColorType.Bgra8888))
             {
+                bitmap.PixelWidth = sized.Width;
+                bitmap.PixelHeight = sized.Height;
+                bitmap.Pixels = new int[sized.Width * sized.Height];
                 Marshal.Copy(sized.GetPixels(), bitmap.Pixels, 0, bitmap.Pixels.Length);
             }
         }

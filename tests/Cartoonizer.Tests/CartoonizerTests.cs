@@ -72,6 +72,19 @@ namespace Cartoonizer.Tests
             Assert.Contains(Black, Cartoon.Skip(200 * 350 + 170).Take(10));
             Assert.NotEqual(Black, Cartoon[200 * 350 + 50]);
             Assert.NotEqual(Black, Cartoon[300 * 350 + 320]);
+
+            // A photo larger than 350 x 350 is cartooned at its own size.
+            WriteableBitmap large = new WriteableBitmap(0, 0);
+            using (FileStream file = File.OpenRead(photo))
+            {
+                large.LoadJpeg(file);
+            }
+            using (FileStream file = File.Create("large.jpg"))
+            {
+                large.SaveJpeg(file, 700, 525, 0, 100);
+            }
+            Assert.Contains("Image Photo picture 700 x 525", Run("tap PhotoButton\nlarge.jpg\nscreen\n"));
+            Assert.Equal(Black, Cartoon[105 * 700 + 540]);
         }
 
         [Fact]
