@@ -8,7 +8,7 @@ namespace Cartoonizer
 {
     public static class Cartoonize
     {
-        static WriteableBitmap bmp2 = null;
+        static WriteableBitmap blurredBmp = null;
         static Convolution conv = new Convolution(null);
         static int[][] blurKernel = new int[][] {
             new int[] { 1, 1, 1 },
@@ -22,9 +22,9 @@ namespace Cartoonizer
         internal static bool Execute(WriteableBitmap sourceBmp, 
             WriteableBitmap destBmp, int darkMaxLevel, int edgeLevel)
         {
-            if (bmp2 == null || sourceBmp.PixelWidth != bmp2.PixelWidth ||
-                sourceBmp.PixelHeight != bmp2.PixelHeight)
-                bmp2 = new WriteableBitmap(
+            if (blurredBmp == null || sourceBmp.PixelWidth != blurredBmp.PixelWidth ||
+                sourceBmp.PixelHeight != blurredBmp.PixelHeight)
+                blurredBmp = new WriteableBitmap(
                     sourceBmp.PixelWidth,
                     sourceBmp.PixelHeight);
 
@@ -33,15 +33,15 @@ namespace Cartoonizer
 
             int[] sourcePixels = sourceBmp.Pixels;
             int[] destPixels = destBmp.Pixels;
-            int[] bmp2Pixels = bmp2.Pixels;
+            int[] blurredPixels = blurredBmp.Pixels;
 
             conv.kernel = blurKernel;
-            conv.Execute(sourceBmp, sourcePixels, bmp2, bmp2Pixels);
+            conv.Execute(sourceBmp, sourcePixels, blurredBmp, blurredPixels);
             if (MainPage.stopRunning)
                 return false;
 
             conv.kernel = edgeKernel;
-            conv.Execute(bmp2, bmp2Pixels, destBmp, destPixels);
+            conv.Execute(blurredBmp, blurredPixels, destBmp, destPixels);
             if (MainPage.stopRunning)
                 return false;
 
@@ -77,7 +77,7 @@ namespace Cartoonizer
                         }
                         else
                         {
-                            destPixels[s] = bmp2Pixels[s];
+                            destPixels[s] = blurredPixels[s];
                         }
                     }
                     else
