@@ -56,11 +56,11 @@ namespace Cartoonizer
                     using (IsolatedStorageFileStream file = store.CreateFile("master.jpg"))
                     {
                         byte[] data = new byte[8192];
-                        int n = e.ChosenPhoto.Read(data, 0, data.Length);
+                        int n = stream.Read(data, 0, data.Length);
                         while (n > 0)
                         {
                             file.Write(data, 0, n);
-                            n = e.ChosenPhoto.Read(data, 0, data.Length);
+                            n = stream.Read(data, 0, data.Length);
                         }
                     }
                 }
