@@ -97,7 +97,6 @@ namespace Cartoonizer
                 if (!Cartoonize.Execute(sourceBmp, destBmp, blacknessValue, edgeValue))
                     return;
                 Photo.Source = destBmp;
-                thread = null;
             }
             finally
             {
