@@ -174,7 +174,6 @@ namespace Cartoonizer
                     filename = "Cartoonized.jpg";
 
                 WriteableBitmap sourceBmp2 = new WriteableBitmap(350, 350);
-                WriteableBitmap destBmp2 = new WriteableBitmap(350, 350);
 
                 using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
@@ -183,7 +182,7 @@ namespace Cartoonizer
                         sourceBmp2.LoadJpeg(file);
                     }
 
-                    destBmp2 = new WriteableBitmap(sourceBmp2.PixelWidth, sourceBmp2.PixelHeight);
+                    WriteableBitmap destBmp2 = new WriteableBitmap(sourceBmp2.PixelWidth, sourceBmp2.PixelHeight);
 
                     Cartoonize.Execute(sourceBmp2, destBmp2, blacknessValue, edgeValue);
                     using (IsolatedStorageFileStream file = store.CreateFile("master2.jpg"))
